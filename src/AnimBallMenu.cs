@@ -10,11 +10,11 @@ public class AnimBallMenu : MonoBehaviour
         // the enable and disable handlers find this tween.
         transform.DOShakePosition(30f, 10f, 2, 90, false, false).SetEase(Ease.Linear).SetLoops(-1,LoopType.Restart).SetId("Ballon");
     }
-    public void onEnable()
+    public void OnEnable()
     {
        DOTween.Play("Ballon");
     }
-    public void onDisable()
+    public void OnDisable()
     {
         DOTween.Pause("Ballon");
     }

@@ -164,7 +164,18 @@ public class BackupManager : MonoBehaviour
         bf.Binder = new SaveBinder();
         FileStream file = File.Open(path, FileMode.Open);
         // The version comes first and decides which data class is read next from the same stream.
-        int latestVersion = (int)bf.Deserialize(file);
+        int latestVersion;
+        try
+        {
+            latestVersion = (int)bf.Deserialize(file);
+        }
+        catch (System.Exception e)
+        {
+            // An empty or cut file, e.g. from a save the app was killed in, leaves the defaults.
+            Debug.LogError("Error while loading the backup: " + e);
+            file.Close();
+            return;
+        }
         // An older save is upgraded by loading it and writing it back at the current version;
         // fields the old class lacks keep their defaults.
         if (latestVersion < version)
@@ -172,6 +183,7 @@ public class BackupManager : MonoBehaviour
             try
             {
                 LoadByVersion(latestVersion, bf, file);
+                file.Close();
                 SaveByVersion();
             }
             catch (System.Exception e)

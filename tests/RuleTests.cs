@@ -52,6 +52,16 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
+    public void AnEmptySaveLeavesTheDefaultsAndTheGameStartsAtLevelOne()
+    {
+        WriteSave();
+        Launch();
+
+        Assert.Equal((0, 1), (Game.highScore, Game.currentLevel));
+        Assert.Equal(60, Game.infosCharacters.Length);
+    }
+
+    [Fact]
     public void BallAndRankCountsFollowTheLevelBandWithTenBallsPastTwenty()
     {
         Launch();

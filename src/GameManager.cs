@@ -63,10 +63,13 @@ public class GameManager : MonoBehaviour
 
     private void Awake()
     {
-        // A second copy, e.g. from reloading the scene, destroys itself so env always points at
-        // the first instance.
+        // A second copy, e.g. from reloading the scene, destroys itself and loads nothing, so env
+        // always points at the first instance and keeps its progress.
         if (env != null && env != this)
+        {
             Destroy(gameObject);
+            return;
+        }
         else
             env = this;
 

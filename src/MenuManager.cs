@@ -29,10 +29,11 @@ public class MenuManager : MonoBehaviour
         
         canPlay = false;
 
-        // The duplicate is destroyed, but the rest of Start still runs on it for this frame.
+        // The duplicate is destroyed and spawns no menus of its own.
         if(env != null && env != this)
         {
             Destroy(gameObject);
+            return;
         }
         else
         {

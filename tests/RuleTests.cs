@@ -62,6 +62,17 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
+    public void ASecondManagerFromASceneReloadGoesAndLeavesTheProgress()
+    {
+        Launch();
+        Do("play", "wait 1.5", "goal", "lost");
+        var copy = UnityEngine.Object.Instantiate(Game.gameObject);
+
+        Assert.False(copy.activeInHierarchy);
+        Assert.Equal(1, Game.highScore);
+    }
+
+    [Fact]
     public void BallAndRankCountsFollowTheLevelBandWithTenBallsPastTwenty()
     {
         Launch();

@@ -152,7 +152,7 @@ public class GoalieController : MonoBehaviour
                 halfTurn = true;
                 returnPoint = transform.position.x > 0f
                     ? 3.6666667f
-                    : 7.3333335f;
+                    : -3.6666667f;
             }
 
             if (halfTurn && returnPoint != LEFT && returnPoint != RIGHT)

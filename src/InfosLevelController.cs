@@ -58,9 +58,9 @@ public class InfosLevelController : MonoBehaviour
 
         // gauge
         DOTween.Kill("TimerGaugeDown");
-        // Each combo hit fills a fifth of the gauge; the pending drain is killed first so the two
-        // don't fight.
-        DOTween.To(() => gauge.fillAmount, x => gauge.fillAmount = x, counterButsCombo / 5f, 0.2f).SetId("TimerGaugeUp");
+        // Each combo hit fills a fifth of the gauge, from one fifth again after every fifth hit; the
+        // pending drain is killed first so the two don't fight.
+        DOTween.To(() => gauge.fillAmount, x => gauge.fillAmount = x, ((counterButsCombo - 1) % 5 + 1) / 5f, 0.2f).SetId("TimerGaugeUp");
 
         // Every fifth chained hit fills the gauge, empties it after 0.8 s and triggers fire.
         if(counterButsCombo % 5 == 0)
@@ -78,11 +78,11 @@ public class InfosLevelController : MonoBehaviour
                     infoFireBall.transform.DOScale(3f, 0.15f).SetEase(Ease.InBack).SetDelay(0.95f);
                 });
             
-                // Uses the combo count as the balloon index, so ballons must hold more than that
-                // many entries.
-                GameManager.env.ballons[counterButsCombo].tag = "BallonOnFire";          
-                GameManager.env.ballons[counterButsCombo].GetComponent<Renderer>().material = ballonOnFireMat;
-                Instantiate(ballonFireFx, GameManager.env.ballons[counterButsCombo].transform);
+                // firedBallons balls are left, so the next one to fire follows those already fired.
+                int nextBallon = GameManager.env.ballons.Length - firedBallons;
+                GameManager.env.ballons[nextBallon].tag = "BallonOnFire";          
+                GameManager.env.ballons[nextBallon].GetComponent<Renderer>().material = ballonOnFireMat;
+                Instantiate(ballonFireFx, GameManager.env.ballons[nextBallon].transform);
             }
         }
         else
@@ -164,6 +164,7 @@ public class InfosLevelController : MonoBehaviour
         {
             Destroy(ballonsState[i].gameObject);
         }
+        ballonsState = new Image[0];
     }
 
     private void OnEnable() 

@@ -193,6 +193,12 @@ public class RuleTests : SceneTest
         Assert.Equal("BallonOnFire", Game.ballons[5].tag);
         Assert.Equal("OnFire", Game.ballons[5].GetComponent<Renderer>().sharedMaterial.name);
         Assert.False(Game.firstOnFire);
+
+        // Level 11 has seven balls; a lone goal, then five chained: the seventh is the next to fire.
+        Game.currentLevel = 10;
+        Do("won", "wait 2", "wait 1.5", "goal", "wait 1.5", "goal", "goal", "goal", "goal", "goal");
+        Assert.Equal("BallonOnFire", Game.ballons[6].tag);
+        Assert.Equal("Untagged", Game.ballons[5].tag);
     }
 
     [Fact]

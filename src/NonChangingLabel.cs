@@ -9,4 +9,11 @@ public class NonChangingLabel : MonoBehaviour {
     public void Awake() {
         Lang._labelsNoChange.Add(gameObject.GetComponent<Text>());
     }
+
+    /// <summary>
+    /// Unregisters this label, so a language change never reaches a destroyed Text.
+    /// </summary>
+    public void OnDestroy() {
+        Lang._labelsNoChange.Remove(gameObject.GetComponent<Text>());
+    }
 }

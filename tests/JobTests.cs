@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -65,19 +64,9 @@ public class JobTests : SceneTest
         Launch();
         Do("play");
         var keeper = Game.enemies[0];
-        var goalie = keeper.GetComponent<GoalieController>();
         for (var move = 1; move <= 5; move++)
         {
-            Game.CleanScene();
-            goalie.typeMove = move;
-            keeper.SetActive(true);
-            goalie.DoMovement();
-            var xs = new List<float>();
-            for (var frame = 0; frame < 200; frame++)
-            {
-                Host.Run(Time.deltaTime);
-                xs.Add(keeper.transform.position.x);
-            }
+            var xs = Sweep(move, 200);
 
             Assert.True(xs.Max() - xs.Min() > 2, "pattern " + move);
             Assert.True(xs.Skip(125).Max() - xs.Skip(125).Min() > 1, "pattern " + move + " goes on");

@@ -128,19 +128,8 @@ public class RuleTests : SceneTest
     {
         Launch();
         Do("play");
-        Game.CleanScene();
-        var keeper = Game.enemies[0];
-        var goalie = keeper.GetComponent<GoalieController>();
-        goalie.typeMove = 2;
-        keeper.SetActive(true);
-        goalie.DoMovement();
         UnityEngine.Random.InitState(3);
-        var xs = new List<float>();
-        for (var frame = 0; frame < 5000; frame++)
-        {
-            Host.Run(Time.deltaTime);
-            xs.Add(keeper.transform.position.x);
-        }
+        var xs = Sweep(2, 5000);
 
         var turns = Enumerable.Range(1, xs.Count - 2)
             .Where(i => (xs[i] - xs[i - 1]) * (xs[i + 1] - xs[i]) < 0 && Math.Abs(xs[i]) < 5)

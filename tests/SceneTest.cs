@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -30,6 +31,24 @@ public abstract class SceneTest : IDisposable
     {
         foreach (var command in commands)
             Program.Do(command);
+    }
+
+    /// <summary>Sets the first keeper moving by that pattern from its pooled spot and gives its x each frame.</summary>
+    protected static List<float> Sweep(int move, int frames)
+    {
+        var keeper = Game.enemies[0];
+        var goalie = keeper.GetComponent<GoalieController>();
+        Game.CleanScene();
+        goalie.typeMove = move;
+        keeper.SetActive(true);
+        goalie.DoMovement();
+        var xs = new List<float>();
+        for (var frame = 0; frame < frames; frame++)
+        {
+            Host.Run(Time.deltaTime);
+            xs.Add(keeper.transform.position.x);
+        }
+        return xs;
     }
 
     protected static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;

@@ -350,11 +350,11 @@ public class GameManager : MonoBehaviour
         MenuManager.env.infosLevel.GetComponent<InfosLevelController>().Levelfinished();
 
         currentLevel++;
-        MenuManager.env.levelWon.SetActive(!false);
+        MenuManager.env.levelWon.SetActive(true);
 
         if (!highLevelIsReport)
         {
-            highLevelIsReport = !false;
+            highLevelIsReport = true;
         }
     }
 
@@ -366,7 +366,7 @@ public class GameManager : MonoBehaviour
         }
         if (!highScoreIsReport)
         {
-            highScoreIsReport = !false;
+            highScoreIsReport = true;
         }
         if (score > highScore)
         {
@@ -375,7 +375,7 @@ public class GameManager : MonoBehaviour
 
         MenuManager.env.canPlay = false;
         MenuManager.env.infosLevel.SetActive(false);
-        MenuManager.env.gameOverMenu.SetActive(!false);
+        MenuManager.env.gameOverMenu.SetActive(true);
         CamToMenu();
     }
 

@@ -138,8 +138,8 @@ public class GameOverMenuController : MonoBehaviour
             // The offer counts down over 10 seconds, then its button hides.
             DOTween.To(() => counter.fillAmount, x => counter.fillAmount = x, 0, 10).SetId("delayReward").OnComplete(() => buttonSecondChance.SetActive(false));
 
-            paymentByDiamond.gameObject.SetActive(true);
-            paymentByVideo.gameObject.SetActive(false);
+            paymentByDiamond.SetActive(true);
+            paymentByVideo.SetActive(false);
         }
         else
         {

@@ -51,7 +51,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy =>
             activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);

@@ -126,13 +126,13 @@ public class GameOverMenuController : MonoBehaviour
         background.DOFade(0.45f, 0.5f).SetId("fadeGameOverMenuController");
         
         // Seconds before Restart and Home appear; longer when the second-chance offer is shown.
-        float positionToScroll = 0.5f;
+        float buttonsDelay = 0.5f;
 
         // Example: with a high score of 1000, a score of 600 or more qualifies, provided no chance
         // was used this run and at least 5 diamonds are held.
         if(!GameManager.env.useSecondChance && (GameManager.env.notUseSecondChance >= 3 || GameManager.env.score >= GameManager.env.highScore * 0.6f) && GameManager.env.diamonds >= 5)
         {
-            positionToScroll = 0.8f;
+            buttonsDelay = 0.8f;
 
             counter.fillAmount = 1;
             // The offer counts down over 10 seconds, then its button hides.
@@ -151,14 +151,14 @@ public class GameOverMenuController : MonoBehaviour
         highScore.text = GameManager.env.highScore + "";
         highLevel.text = GameManager.env.highLevel + "";
 
-        // A move to the current position acts only as a delay of positionToScroll seconds before
+        // A move to the current position acts only as a delay of buttonsDelay seconds before
         // the button pops in.
-        buttonRestart.transform.DOMove(buttonRestart.transform.position, positionToScroll).SetId("WaitButton").OnComplete(() => {
+        buttonRestart.transform.DOMove(buttonRestart.transform.position, buttonsDelay).SetId("WaitButton").OnComplete(() => {
             buttonRestart.SetActive(true);
             buttonRestart.transform.DOScale(1.2f, 0.2f).OnComplete(() => buttonRestart.transform.DOScale(1f, 0.2f));
         });
 
-        buttonHome.transform.DOMove(buttonHome.transform.position, positionToScroll).SetId("WaitButton").OnComplete(() => {
+        buttonHome.transform.DOMove(buttonHome.transform.position, buttonsDelay).SetId("WaitButton").OnComplete(() => {
             buttonHome.SetActive(true);
             buttonHome.transform.DOScale(1.2f, 0.2f).OnComplete(() => buttonHome.transform.DOScale(1f, 0.2f));
         });

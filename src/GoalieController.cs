@@ -213,11 +213,11 @@ public class GoalieController : MonoBehaviour
     }
 
     /// <summary>
-    /// dir here is a boundary value, LEFT or RIGHT, compared exactly, not a vector.
+    /// edge is a boundary value, LEFT or RIGHT, compared exactly.
     /// </summary>
-    void MoveByStep(float dir, float step)
+    void MoveByStep(float edge, float step)
     {
-        if (dir == LEFT)
+        if (edge == LEFT)
         {
             if (transform.position.x <= LEFT)
             {
@@ -234,12 +234,12 @@ public class GoalieController : MonoBehaviour
                     transform.DOMove(transform.position, jerkyPause).SetId(4)
                     .OnComplete(() =>
                     {
-                        MoveByStep(dir, step);
+                        MoveByStep(edge, step);
                     });
                 });
             }
         }
-        else if (dir == RIGHT)
+        else if (edge == RIGHT)
         {
             if (transform.position.x >= RIGHT)
             {
@@ -254,7 +254,7 @@ public class GoalieController : MonoBehaviour
                     transform.DOMove(transform.position, jerkyPause).SetId(4)
                     .OnComplete(() =>
                     {
-                        MoveByStep(dir, step);
+                        MoveByStep(edge, step);
                     });
                 });
             }
@@ -367,13 +367,13 @@ public class GoalieController : MonoBehaviour
         }
     }
 
-    float RatioTimeAtPosition(float speedBase, float dir)
+    float RatioTimeAtPosition(float speedBase, float edge)
     {
         // Scales the time by the distance left so speed matches a full crossing. For example, at x
         // = 0 the ratio is 0.5, so Simple takes 2 * 0.5 = 1 s to reach either edge.
         var ratio = (transform.position.x - LEFT) / LANDLENGTH;
 
-        if (dir == LEFT)
+        if (edge == LEFT)
         {
             return speedBase * ratio;
         }
